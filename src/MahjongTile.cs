@@ -813,7 +813,7 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 
 		// Season and flower tiles take sub types 0 to 3 in turn, across all tiles created since
 		// the last reset.
-		if (m_tileData.m_nTileType == (int)MahjongFruitTileManager.EnumTileType.Tile_SeasonMat)
+		if (m_tileData.m_nTileType == (int)InBoardTile.TileType.tile_season)
 		{
 			m_tileData.m_nSubTileType = m_nSeasonTileSeq;
 			m_nSeasonTileSeq++;
@@ -822,7 +822,7 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 				m_nSeasonTileSeq = 0;
 			}
 		}
-		else if (m_tileData.m_nTileType == (int)MahjongFruitTileManager.EnumTileType.Tile_FlowerMat)
+		else if (m_tileData.m_nTileType == (int)InBoardTile.TileType.tile_flower)
 		{
 			m_tileData.m_nSubTileType = m_nFlowerTileSeq;
 			m_nFlowerTileSeq++;

@@ -1,0 +1,7 @@
+/// <summary>
+/// Anything that takes game messages: forms, popups, tiles and animators.
+/// </summary>
+public interface IMsgAble
+{
+    void HandleMessage(GameMsg msg);
+}
