@@ -45,7 +45,6 @@ public class Host
                 int nIndex = 0;
                 int nEnd = a.Length;
                 if (a.Length > 2 && int.TryParse(a[a.Length - 1], out nIndex)) nEnd--;
-                else nIndex = 0;
                 return Click(string.Join(" ", a, 1, Math.Max(0, nEnd - 1)), nIndex);
             }
             case "set":
@@ -145,9 +144,12 @@ public class Host
         int nFound = 0;
         foreach (GameObject go in ActiveObjects())
         {
-            Selectable sel = (Selectable)go.GetComponent<Button>() ?? go.GetComponent<Toggle>();
-            if (sel == null || !sel.interactable || !OnScreen(go) || !Matches(go, strName) || Masked(go)) continue;
+            Selectable sel = Pressable(go);
+            // An entry without a control of its own (an option's background art) is pressed through its child's.
+            for (int i = 0; sel == null && i < go.transform.childCount; i++) sel = Pressable(go.transform.GetChild(i).gameObject);
+            if (sel == null || !sel.interactable || !sel.gameObject.activeSelf || !OnScreen(go) || !Matches(go, strName)) continue;
             if (nFound++ < nIndex) continue;
+            if (Masked(go)) return "error: " + strName + " is covered by the form's mask";
             Toggle toggle = sel as Toggle;
             if (toggle == null) ((Button)sel).onClick.Invoke();
             else toggle.isOn = toggle.group != null || !toggle.isOn;
@@ -155,6 +157,12 @@ public class Host
             return "";
         }
         return "error: no active button or toggle " + strName + (nIndex > 0 ? " #" + nIndex : "");
+    }
+
+    static Selectable Pressable(GameObject go)
+    {
+        Selectable sel = go.GetComponent<Button>();
+        return sel != null ? sel : go.GetComponent<Toggle>();
     }
 
     string Set(string strName, float fValue)
@@ -206,6 +214,15 @@ public class Host
         return p.x + fHalfW >= 0 && p.x - fHalfW <= Screen.width && p.y + fHalfH >= 0 && p.y - fHalfH <= Screen.height;
     }
 
+    /// <summary>
+    /// A sprite made without a name shows its texture's name.
+    /// </summary>
+    static string SpriteName(Sprite sprite)
+    {
+        if (sprite == null) return "-";
+        return sprite.name != "" ? sprite.name : sprite.texture != null ? sprite.texture.name : "-";
+    }
+
     static string F(float f)
     {
         return Math.Round(f, 2).ToString(CultureInfo.InvariantCulture);
@@ -238,7 +255,7 @@ public class Host
             {
                 SpriteRenderer sr = tile.GetComponent<SpriteRenderer>();
                 Vector3 p = camera.WorldToScreenPoint(tile.transform.position);
-                sb.Append("tile ").Append(sr.sprite != null ? sr.sprite.name : "-").Append(" at ")
+                sb.Append("tile ").Append(SpriteName(sr.sprite)).Append(" at ")
                   .Append(Mathf.RoundToInt(p.x)).Append(',').Append(Mathf.RoundToInt(p.y)).Append(" color ").Append(Col(sr.color)).Append('\n');
             }
             if (board.boardData != null)
@@ -275,7 +292,7 @@ public class Host
             Image img = go.GetComponent<Image>();
             SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
             Sprite sprite = img != null ? img.sprite : sr != null ? sr.sprite : null;
-            if (sprite != null) sb.Append(" sprite ").Append(sprite.name);
+            if (sprite != null) sb.Append(" sprite ").Append(SpriteName(sprite));
             float fAlpha = txt != null ? txt.color.a : img != null ? img.color.a : sr != null ? sr.color.a : 1f;
             if (F(fAlpha) != "1") sb.Append(" alpha ").Append(F(fAlpha));
             if (img != null && F(img.fillAmount) != "1") sb.Append(" fill ").Append(F(img.fillAmount));
