@@ -89,7 +89,7 @@ namespace UnityEngine
             finally { s_nPrefabDepth--; }
         }
 
-        // One frame: Awake, Start, Update, LateUpdate, audio, then the destroys that are due.
+        // One frame: Awake, Start, Update, LateUpdate, audio and particles, then the destroys that are due.
         public static void Step(float fDeltaTime)
         {
             Time.deltaTime = fDeltaTime;
@@ -117,7 +117,10 @@ namespace UnityEngine
                     if (s_lstComponents[i] is MonoBehaviour mb && mb.m_bStarted && Runs(mb)) Call(mb, strMsg);
             }
             foreach (Component c in s_lstComponents.ToArray())
+            {
                 if (c is AudioSource src && !src.m_bDestroyed && src.isActiveAndEnabled) src.Advance(fDeltaTime);
+                if (c is ParticleSystem ps && !ps.m_bDestroyed && ps.gameObject.activeInHierarchy) ps.Advance(fDeltaTime);
+            }
 
             for (int i = FindDueDestroy(); i >= 0; i = FindDueDestroy())
             {

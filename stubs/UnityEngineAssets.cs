@@ -98,16 +98,32 @@ namespace UnityEngine
 
     public class ParticleSystemRenderer : Renderer { }
 
-    // Plays from creation (play on awake). Emits nothing.
+    public enum ParticleSystemStopAction { None, Destroy }
+
+    // Plays from creation (play on awake). Emits nothing. A system that does not loop stops once its
+    // start delay and duration have passed, and with the Destroy stop action then destroys its object.
     public class ParticleSystem : Component
     {
+        float m_fTime;
         public bool isPlaying { get; private set; } = true;
         public Transform customSimulationSpace { get; internal set; }
         public float startDelay { get; internal set; }
+        public float duration { get; internal set; } = 1f;
+        public bool loop { get; internal set; } = true;
+        public ParticleSystemStopAction stopAction { get; internal set; }
 
-        public void Play() { isPlaying = true; }
+        public void Play() { isPlaying = true; m_fTime = 0f; }
         public void Stop() { isPlaying = false; }
         public MainModule main { get { return new MainModule(this); } }
+
+        internal void Advance(float fDeltaTime)
+        {
+            if (!isPlaying || loop) return;
+            m_fTime += fDeltaTime;
+            if (m_fTime < startDelay + duration) return;
+            isPlaying = false;
+            if (stopAction == ParticleSystemStopAction.Destroy) Destroy(gameObject);
+        }
 
         public struct MainModule
         {
@@ -115,6 +131,9 @@ namespace UnityEngine
             internal MainModule(ParticleSystem system) { m_system = system; }
             public Transform customSimulationSpace { get { return m_system.customSimulationSpace; } set { m_system.customSimulationSpace = value; } }
             public float startDelay { get { return m_system.startDelay; } set { m_system.startDelay = value; } }
+            public float duration { get { return m_system.duration; } set { m_system.duration = value; } }
+            public bool loop { get { return m_system.loop; } set { m_system.loop = value; } }
+            public ParticleSystemStopAction stopAction { get { return m_system.stopAction; } set { m_system.stopAction = value; } }
         }
     }
 
