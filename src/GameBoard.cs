@@ -31,6 +31,7 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 	private BoardData			m_boardData = null;
 	private int					m_nLayoutHeight = 1;
 	private bool				m_bSpriteOrderDirty = false;
+	private bool				m_bRemainMatchPending = false;					// MatchingRemainTiles waits for a shaking tile
 	#endregion
 
 	#region Property
@@ -187,6 +188,7 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 		m_lstAllTiles.Clear();
 		m_lstTiles.Clear();
 		m_lstMatchedTiles.Clear();
+		m_bRemainMatchPending = false;
 	}
 
 	private MahjongTile AddTile()
@@ -283,6 +285,16 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 			m_lstAllTiles[i].GameUpdate(fDTime);
 		}
 		ApplySpriteOrder();
+
+		// Asked again once the shake is over, if one open tile is still all that is left.
+		if (m_bRemainMatchPending)
+		{
+			m_bRemainMatchPending = false;
+			if (GetOpenedTileCount() == 1)
+			{
+				MatchingRemainTiles();
+			}
+		}
 	}
 
 	public void UpdateTileColor(float fDTime)
@@ -515,9 +527,15 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 			}
 		}
 
-		// A tile still shaking from a pick cannot take the match message.
-		if (partner == null || openTile.isPickEnable == false || partner.isPickEnable == false)
+		if (partner == null)
 		{
+			return;
+		}
+
+		// A tile still shaking from a pick cannot take the match message; GameUpdate asks again.
+		if (openTile.isPickEnable == false || partner.isPickEnable == false)
+		{
+			m_bRemainMatchPending = true;
 			return;
 		}
 
@@ -565,6 +583,7 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 	{
 		// Hints end first, so a hinting tile is back at rest before it moves.
 		SendToListedTiles(MahjongTile.m_lstHintingTile, MsgID.GameMsg_OtherTileMatch);
+		m_bRemainMatchPending = false;
 		return DealTiles();
 	}
 

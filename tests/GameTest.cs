@@ -95,14 +95,22 @@ public abstract class GameTest
     }
 
     /// <summary>
-    /// Matches pairs until the board is empty, then waits for the result popup.
+    /// Matches free pairs until the board is empty (waiting while the game matches a lone open tile
+    /// itself), then waits for the result popup.
     /// </summary>
     protected void ClearBoard()
     {
-        while (Board().m_lstTiles.Count > 0)
+        for (int i = 0; i < 40 && Board().m_lstTiles.Count > 0; i++)
         {
-            MatchPair();
+            List<MahjongTile> pair = FreePair();
+            if (pair != null)
+            {
+                Tap(pair[0]);
+                Tap(pair[1]);
+            }
+            Run("wait 1.5");
         }
+        Assert.Empty(Board().m_lstTiles);
         Run("wait 4");
     }
 }
