@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Screen
@@ -22,7 +21,7 @@ namespace UnityEngine
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -46,8 +45,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
     }
 
@@ -74,7 +71,7 @@ namespace UnityEngine
             s_lstObjects.Clear(); s_lstComponents.Clear(); s_lstAwake.Clear(); s_lstDestroy.Clear();
             s_stkBuild.Clear(); s_setNextKeys.Clear(); Input.s_setDown.Clear();
             s_nPrefabDepth = 0;
-            Time.time = Time.deltaTime = 0f; Time.frameCount = 0;
+            Time.time = Time.deltaTime = 0f;
             Resources.Clear();
             Application.openedURLs.Clear();
             Random.InitState(0);
@@ -94,7 +91,6 @@ namespace UnityEngine
         {
             Time.deltaTime = fDeltaTime;
             Time.time += fDeltaTime;
-            Time.frameCount++;
             Input.s_setDown = s_setNextKeys;
             s_setNextKeys = new HashSet<KeyCode>();
             s_lstComponents.RemoveAll(c => c.m_bDestroyed);

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> m_lstCall = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_lstCall.Add(call); }
-        public void RemoveListener(UnityAction call) { m_lstCall.Remove(call); }
         public void RemoveAllListeners() { m_lstCall.Clear(); }
         public void Invoke() { foreach (UnityAction call in m_lstCall.ToArray()) call(); }
     }
@@ -21,8 +20,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> m_lstCall = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { m_lstCall.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_lstCall.Remove(call); }
-        public void RemoveAllListeners() { m_lstCall.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_lstCall.ToArray()) call(arg0); }
     }
 }
@@ -31,7 +28,7 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
+    public enum CanvasUpdate { }
 
     public class Graphic : MonoBehaviour
     {
@@ -56,7 +53,6 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
-        public virtual bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable
@@ -104,7 +100,7 @@ namespace UnityEngine.UI
     public class ToggleGroup : MonoBehaviour
     {
         internal List<Toggle> m_lstToggle = new List<Toggle>();
-        public bool allowSwitchOff { get; set; }
+        public bool allowSwitchOff { get; }
 
         internal bool AnyOtherOn(Toggle t) { return m_lstToggle.Exists(x => x != t && x.isOn); }
         internal void TurnOthersOff(Toggle t)
@@ -118,8 +114,8 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged { get; } = new SliderEvent();
         float m_fValue;
-        public float minValue { get; set; } = 0f;
-        public float maxValue { get; set; } = 1f;
+        public float minValue { get; } = 0f;
+        public float maxValue { get; } = 1f;
 
         // Clamped to minValue..maxValue; onValueChanged on a change.
         public float value
@@ -158,11 +154,10 @@ namespace UnityEngine.UI
         public class DropdownEvent : UnityEvent<int> { }
         public class OptionData
         {
-            public string text { get; set; }
-            public OptionData(string text) { this.text = text; }
+            public OptionData(string text) { }
         }
         public DropdownEvent onValueChanged { get; } = new DropdownEvent();
-        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public List<OptionData> options { get; } = new List<OptionData>();
         int m_nValue;
 
         // Within the options when there are some; onValueChanged on a change.
@@ -179,15 +174,10 @@ namespace UnityEngine.UI
         }
     }
 
-    // Scrolls nothing on its own: no drag or inertia, so StopMovement just clears the velocity.
+    // Scrolls nothing on its own: no drag or inertia, so StopMovement has nothing to stop.
     public class ScrollRect : MonoBehaviour
     {
-        public RectTransform content { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public Vector2 velocity { get; set; }
-
-        public void StopMovement() { velocity = Vector2.zero; }
+        public void StopMovement() { }
         protected virtual void LateUpdate() { }
         public virtual void Rebuild(CanvasUpdate executing) { }
     }

@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Bilinear }
 
     public class Texture2D : Object
     {
@@ -20,14 +20,10 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        // In pixels from the rect's bottom-left corner.
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
-        // pivot is given normalised (0..1 of the rect).
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { texture = texture, rect = rect };
         }
     }
 
@@ -41,12 +37,11 @@ namespace UnityEngine
     {
         public int samples { get; private set; }
         public int frequency { get; private set; }
-        public int channels { get; private set; }
         public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
@@ -86,7 +81,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
     }
 
@@ -112,7 +106,6 @@ namespace UnityEngine
         public bool loop { get; internal set; } = true;
         public ParticleSystemStopAction stopAction { get; internal set; }
 
-        public void Play() { isPlaying = true; m_fTime = 0f; }
         public void Stop() { isPlaying = false; }
         public MainModule main { get { return new MainModule(this); } }
 
@@ -141,7 +134,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic { get; set; } = true;
-        public float orthographicSize { get; set; } = 5f;
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {

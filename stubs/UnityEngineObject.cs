@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, MonoBehaviour, Transform,
 // RectTransform. The frame loop that drives them is in Engine.cs.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,13 +20,11 @@ namespace UnityEngine
             return (bANull || bBNull) ? bANull && bBNull : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return o is Object other ? this == other : o == null && IsNull(this); }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         // Runs again the builder that made the original's prefab (see Engine.Prefab).
-        public static Object Instantiate(Object original) { return Engine.Clone(original); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
         // Deferred to the end of the current Step (or the first Step t seconds later).
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -42,7 +39,6 @@ namespace UnityEngine
         internal GameObject m_buildRoot;            // root of the builder run that made this object
         internal Func<GameObject> m_builder;        // set on build roots
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -69,11 +65,6 @@ namespace UnityEngine
             List<T> lst = new List<T>();
             foreach (Component c in m_lstComp) if (c is T t) lst.Add(t);
             return lst.ToArray();
-        }
-        public T GetComponentInChildren<T>()
-        {
-            T[] arr = GetComponentsInChildren<T>(false);
-            return arr.Length > 0 ? arr[0] : default(T);
         }
         // Depth first, this object included; inactive objects only when asked.
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -107,7 +98,6 @@ namespace UnityEngine
         // Scene objects only (not prefab templates), active in the hierarchy.
         public static GameObject Find(string name) { return Engine.Find(name); }
 
-        public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false); }
         public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true); }
     }
 
@@ -120,16 +110,13 @@ namespace UnityEngine
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
     {
-        public bool enabled { get; set; } = true;
+        public bool enabled { get; } = true;
         public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
@@ -139,7 +126,7 @@ namespace UnityEngine
         internal bool m_bAwoken, m_bStarted;
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_parent;
         internal List<Transform> m_lstChild = new List<Transform>();
@@ -201,14 +188,13 @@ namespace UnityEngine
         public int childCount { get { return m_lstChild.Count; } }
         public Transform GetChild(int index) { return m_lstChild[index]; }
         public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_lstChild.IndexOf(this); }
-        public IEnumerator GetEnumerator() { return new List<Transform>(m_lstChild).GetEnumerator(); }
     }
 
     // Anchors are taken as joined at the parent's pivot, so the size is sizeDelta.
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; } = new Vector2(0.5f, 0.5f);
         public Rect rect
         {
             get { Vector2 s = sizeDelta; return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y); }

@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -94,19 +91,11 @@ public class FormTests : GameTest
     {
         foreach (string strCommand in new[] { "click Exit", "key back" })
         {
-            ProcessStartInfo info = new ProcessStartInfo("dotnet", "Start.dll --data " + m_strDataPath);
-            info.WorkingDirectory = AppContext.BaseDirectory;
-            info.RedirectStandardInput = true;
-            info.RedirectStandardOutput = true;
-            using (Process process = Process.Start(info))
-            {
-                process.StandardInput.WriteLine("wait 3\n" + strCommand + "\nshow\nquit");
-                string strOut = process.StandardOutput.ReadToEnd();
-                Assert.True(process.WaitForExit(30000));
-                Assert.NotEqual(0, process.ExitCode);
-                Assert.StartsWith("mahjong", strOut);
-                Assert.DoesNotContain("forms", strOut);
-            }
+            int nExitCode;
+            string strOut = RunProgram("", out nExitCode, "wait 3", strCommand, "show");
+            Assert.NotEqual(0, nExitCode);
+            Assert.StartsWith("mahjong", strOut);
+            Assert.DoesNotContain("forms", strOut);
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,27 @@ public abstract class GameTest
             Assert.False(strOut.StartsWith("error"), line + ": " + strOut);
         }
         return strOut;
+    }
+
+    /// <summary>
+    /// Runs the start program as a process of its own on this test's save folder, the commands on
+    /// its input; returns what it printed and its exit code.
+    /// </summary>
+    protected string RunProgram(string strOptions, out int nExitCode, params string[] lines)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", "Start.dll --data " + m_strDataPath + " " + strOptions);
+        info.WorkingDirectory = AppContext.BaseDirectory;
+        info.RedirectStandardInput = true;
+        info.RedirectStandardOutput = true;
+        using (Process process = Process.Start(info))
+        {
+            process.StandardInput.Write(string.Join("\n", lines) + "\nquit\n");
+            process.StandardInput.Close();
+            string strOut = process.StandardOutput.ReadToEnd();
+            Assert.True(process.WaitForExit(60000));
+            nExitCode = process.ExitCode;
+            return strOut;
+        }
     }
 
     protected string Show()

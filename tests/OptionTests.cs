@@ -1,32 +1,15 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class OptionTests : GameTest
 {
-    /// <summary>
-    /// Runs the start program on this test's save folder with the commands on its input; returns its output.
-    /// </summary>
     string RunProgram(params string[] lines)
     {
-        ProcessStartInfo info = new ProcessStartInfo("dotnet");
-        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
-        info.ArgumentList.Add("--data");
-        info.ArgumentList.Add(m_strDataPath);
-        info.RedirectStandardInput = true;
-        info.RedirectStandardOutput = true;
-        using (Process process = Process.Start(info))
-        {
-            process.StandardInput.Write(string.Join("\n", lines) + "\nquit\n");
-            process.StandardInput.Close();
-            string strOut = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            Assert.DoesNotContain("error", strOut);
-            return strOut;
-        }
+        int nExitCode;
+        string strOut = RunProgram("", out nExitCode, lines);
+        Assert.DoesNotContain("error", strOut);
+        return strOut;
     }
 
     [Fact]

@@ -14,7 +14,7 @@ public class TitleTests : GameTest
     }
 
     [Fact]
-    public void QuickStartOpensTheGameWithItsDeal()
+    public void TitleFadesToTheGameAndSwapsTheMusic()
     {
         StartGame();
         string strShow = Show();
