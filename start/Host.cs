@@ -181,16 +181,12 @@ public class Host
         return "error: no active slider or dropdown " + strName;
     }
 
+    /// <summary>
+    /// The touch goes to the scene's event system, which hands it on in the next frame.
+    /// </summary>
     string Tap(float x, float y)
     {
-        EventTrigger trigger = FrontForm() as EventTrigger;
-        if (trigger != null)
-        {
-            PointerEventData data = new PointerEventData(null);
-            data.position = new Vector2(x, y);
-            trigger.OnPointerDown(data);
-            trigger.OnPointerUp(data);
-        }
+        GameObject.Find("EventSystem").GetComponent<TouchInput>().m_lstTouch.Add(new Vector2(x, y));
         Frame();
         return "";
     }
@@ -316,4 +312,27 @@ public class Host
         return lst;
     }
     #endregion
+}
+
+/// <summary>
+/// The scene's event system: each touch (down, then up) goes to the front form if it takes pointer
+/// events, in the Update of the frame after the touch, once that frame's Start calls have run, as
+/// Unity's event system does.
+/// </summary>
+public class TouchInput : EventSystem
+{
+    public List<Vector2> m_lstTouch = new List<Vector2>();
+
+    void Update()
+    {
+        EventTrigger trigger = FormManager.GetInstance().GetTopForm() as EventTrigger;
+        for (int i = 0; i < m_lstTouch.Count && trigger != null; i++)
+        {
+            PointerEventData data = new PointerEventData(this);
+            data.position = m_lstTouch[i];
+            trigger.OnPointerDown(data);
+            trigger.OnPointerUp(data);
+        }
+        m_lstTouch.Clear();
+    }
 }
