@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
 /// <summary>
@@ -32,25 +30,12 @@ public class GameOption
 
     static GameOption Load(string strPath)
     {
-        try
-        {
-            using (FileStream file = File.Open(strPath, FileMode.Open))
-            {
-                return (GameOption)new BinaryFormatter().Deserialize(file);
-            }
-        }
-        catch (Exception)
-        {
-            return new GameOption();
-        }
+        return GameUtil.LoadFromFile<GameOption>(strPath) ?? new GameOption();
     }
 
     void Save()
     {
-        using (FileStream file = File.Create(m_strLoadedPath))
-        {
-            new BinaryFormatter().Serialize(file, this);
-        }
+        GameUtil.SaveToFile(this, m_strLoadedPath);
     }
 
     [NonSerialized] string m_strLoadedPath;

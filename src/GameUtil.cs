@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 
 public class GameUtil {
 
@@ -36,6 +38,32 @@ public class GameUtil {
 	public static string	GetSaveFileNameWithPath(string saveFileName)
 	{
 		return Application.persistentDataPath + "/" + saveFileName;
+	}
+
+	/// <summary>
+	/// An object saved by SaveToFile; null when the file is missing or unreadable.
+	/// </summary>
+	public static T LoadFromFile<T>(string strPath) where T : class
+	{
+		try
+		{
+			using (FileStream file = File.Open(strPath, FileMode.Open))
+			{
+				return new BinaryFormatter().Deserialize(file) as T;
+			}
+		}
+		catch (System.Exception)
+		{
+			return null;
+		}
+	}
+
+	public static void SaveToFile(object obj, string strPath)
+	{
+		using (FileStream file = File.Create(strPath))
+		{
+			new BinaryFormatter().Serialize(file, obj);
+		}
 	}
 
 	public static string TimeToString(int nTime)

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 
 /// <summary>
 /// The best record of every cleared level, by category and level, kept across runs in a file of
@@ -31,29 +29,13 @@ public class PlayerInfo
 
     static PlayerInfo Load(string strPath)
     {
-        try
-        {
-            using (FileStream file = File.Open(strPath, FileMode.Open))
-            {
-                PlayerInfo info = (PlayerInfo)new BinaryFormatter().Deserialize(file);
-                if (info.m_arrScoreData.Length == GameDB.m_layoutNames.Length)
-                {
-                    return info;
-                }
-            }
-        }
-        catch (Exception)
-        {
-        }
-        return new PlayerInfo();
+        PlayerInfo info = GameUtil.LoadFromFile<PlayerInfo>(strPath);
+        return (info != null && info.m_arrScoreData.Length == GameDB.m_layoutNames.Length) ? info : new PlayerInfo();
     }
 
     void Save()
     {
-        using (FileStream file = File.Create(m_strLoadedPath))
-        {
-            new BinaryFormatter().Serialize(file, this);
-        }
+        GameUtil.SaveToFile(this, m_strLoadedPath);
     }
 
     [NonSerialized] string m_strLoadedPath;
