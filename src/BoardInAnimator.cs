@@ -1,10 +1,9 @@
-using System;
 using UnityEngine;
 
 /// <summary>
 /// The deal: tiles fall from above the screen onto their places, the reverse of the drop-down exit.
 /// </summary>
-public class BoardInAnimator : IUpdateAble, IMsgAble
+public class BoardInAnimator : IUpdateAble
 {
     GameBoard m_gameBoard;
     GameCamera m_gameCamera;
@@ -29,22 +28,15 @@ public class BoardInAnimator : IUpdateAble, IMsgAble
         m_fsm.Update(fDTime);
     }
 
-    public void HandleMessage(GameMsg msg)
-    {
-        m_fsm.HandleMessage(msg);
-    }
-
     /// <summary>
     /// Tiles fall onto their places, lower layers first.
     /// </summary>
     public class DropInAnimation : IFsmState<BoardInAnimator>
     {
         float m_fViewHeight;
-        bool m_bCompleted;
 
         public override void Enter(GameMsg msg)
         {
-            m_bCompleted = false;
             // Screen height in board units, so every tile starts at least one view height above its place.
             m_fViewHeight = ScreenInfo.GetInstance().screenHeight / m_owner.m_gameCamera.cameraScale.y;
 
@@ -65,8 +57,7 @@ public class BoardInAnimator : IUpdateAble, IMsgAble
 
         public override void Update(float fDTime)
         {
-            // The camera holds the board where CreateGame framed it; the board updates every tile.
-            m_owner.m_gameCamera.GameUpdate(fDTime);
+            // The board updates every tile and sets their draw order once they have started.
             m_owner.m_gameBoard.GameUpdate(fDTime);
 
             bool bAnimationComplete = true;
@@ -100,10 +91,9 @@ public class BoardInAnimator : IUpdateAble, IMsgAble
                 }
             }
 
-            // Sent once, when every tile is in place.
-            if (bAnimationComplete && m_bCompleted == false)
+            // As with the exit animations, this is sent on every Update once every tile is in place.
+            if (bAnimationComplete)
             {
-                m_bCompleted = true;
                 FormManager.GetInstance().HandleMessage(GameMsg.Create(MsgID.GameMsg_BoardAnimationCompleted));
             }
         }

@@ -28,7 +28,6 @@ public class FormManager : MonoBehaviour
     /// Forms that take no message from HandleMessage, such as a form fading out.
     /// </summary>
     List<IBaseForm> m_lstMessageBlockedForm = new List<IBaseForm>();
-    bool m_bPaused = false;
 
     public int stackCount
     {
@@ -58,23 +57,10 @@ public class FormManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Focus and pause can both report one resume; the flag makes the second a no-op.
-    /// </summary>
-    void OnApplicationFocus(bool isFocus)
-    {
-        OnApplicationPause(!isFocus);
-    }
-
     void OnApplicationPause(bool isPause)
     {
-        if (isPause)
+        if (isPause == false)
         {
-            m_bPaused = true;
-        }
-        else if (m_bPaused)
-        {
-            m_bPaused = false;
             HandleMessage(GameMsg.Create(MsgID.System_ResumeApplication));
         }
     }

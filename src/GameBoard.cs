@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -27,7 +26,6 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 	public List<MahjongTile>	m_lstTiles = new List<MahjongTile>();			// tiles still on the board
 
 	private List<MahjongTile>	m_lstAllTiles = new List<MahjongTile>();		// every tile object, dead ones too
-	private List<MahjongTile>	m_lstMatchedTiles = new List<MahjongTile>();	// matched pairs in order, the flagged tile first
 	private BoardData			m_boardData = null;
 	private int					m_nLayoutHeight = 1;
 	private bool				m_bSpriteOrderDirty = false;
@@ -90,6 +88,7 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 
 		// Each new board draws the set used while the tile option is random.
 		GameOption.GetInstance().randomTileIndex = UnityEngine.Random.Range(1, GameOption.TileSetCount + 1);
+		ResourceManager.GetInstance().LoadTileSprites();
 
 		// Pairs take the kinds (plain 0..34, flower, season) in turn from a random order, so every kind
 		// comes about as often; flowers and seasons get their sub types in Create.
@@ -118,16 +117,10 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 		}
 
 		// A layout that cannot be dealt clearable keeps the random order.
-		if (DealTiles())
-		{
-			for (int i = 0; i < m_lstTiles.Count; i++)
-			{
-				m_lstTiles[i].currentPosition = m_lstTiles[i].basePosition;
-			}
-		}
+		DealTiles();
 
-		// A perfect play holds the gauge half full on average, combo 16: 20 + 20·16 = 20·17 a pair fills
-		// the gauge. Stars come at 1/4, 2/4 and 3/4 of it.
+		// The full gauge is a perfect play's score: 20·17 a pair (BaseMatchPoint · GagePerfectMutiplyValue).
+		// Stars come at 1/4, 2/4 and 3/4 of it.
 		m_boardData.m_nMaxScore = nPairCount * BoardData.BaseMatchPoint * BoardData.GagePerfectMutiplyValue;
 		for (int i = 0; i < m_boardData.m_nStarScore.Length; i++)
 		{
@@ -163,14 +156,17 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 	}
 
 	/// <summary>
-	/// Saves the board data with every tile's data, dead ones too.
+	/// Saves the board data with every tile's data, the dead tiles last in the order they died, so a
+	/// loaded board can still undo them.
 	/// </summary>
 	public void SaveToFile(BinaryFormatter bf, FileStream file)
 	{
-		m_boardData.m_tileDataArray = new MahjongTile.TileData[m_lstAllTiles.Count];
-		for (int i = 0; i < m_lstAllTiles.Count; i++)
+		List<MahjongTile> lstSaved = m_lstAllTiles.FindAll(t => MahjongTile.m_lstDeadTile.Contains(t) == false);
+		lstSaved.AddRange(MahjongTile.m_lstDeadTile);
+		m_boardData.m_tileDataArray = new MahjongTile.TileData[lstSaved.Count];
+		for (int i = 0; i < lstSaved.Count; i++)
 		{
-			m_boardData.m_tileDataArray[i] = m_lstAllTiles[i].tileData;
+			m_boardData.m_tileDataArray[i] = lstSaved[i].tileData;
 		}
 
 		bf.Serialize(file, m_boardData);
@@ -187,7 +183,6 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 		}
 		m_lstAllTiles.Clear();
 		m_lstTiles.Clear();
-		m_lstMatchedTiles.Clear();
 		m_bRemainMatchPending = false;
 	}
 
@@ -448,8 +443,9 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 	}
 
 	/// <summary>
-	/// The pair leaves the board and is kept for undo. The flag (report the match) goes to the tile
-	/// updated later, so both are dead when GameMediator checks m_lstMatchingTile on the report.
+	/// The pair leaves the board; its tiles die into MahjongTile.m_lstDeadTile, the undo history. The flag
+	/// (report the match) goes to the tile updated later, so both are dead when GameMediator checks
+	/// m_lstMatchingTile on the report.
 	/// </summary>
 	private void MatchPair(MahjongTile tileA, MahjongTile tileB)
 	{
@@ -460,8 +456,6 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 
 		m_lstTiles.Remove(tileA);
 		m_lstTiles.Remove(tileB);
-		m_lstMatchedTiles.Add(tileA);
-		m_lstMatchedTiles.Add(tileB);
 
 		tileA.HandleMessage(GameMsg.Create(MsgID.GameMsg_TileMatch).SetBooleanParam(true).SetObject(tileB));
 		tileB.HandleMessage(GameMsg.Create(MsgID.GameMsg_TileMatch).SetBooleanParam(false).SetObject(tileA));
@@ -527,11 +521,6 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 			}
 		}
 
-		if (partner == null)
-		{
-			return;
-		}
-
 		// A tile still shaking from a pick cannot take the match message; GameUpdate asks again.
 		if (openTile.isPickEnable == false || partner.isPickEnable == false)
 		{
@@ -593,29 +582,33 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 	}
 
 	/// <summary>
-	/// The last matched pair comes back; its match score is taken off. False when nothing was matched.
+	/// The last matched pair, the last two dead tiles, comes back and its match score is taken off. False
+	/// when no tile has died since the deal or the last shuffle.
 	/// </summary>
 	public bool UndoTile()
 	{
-		int nCount = m_lstMatchedTiles.Count;
-		if (nCount < 2)
+		List<MahjongTile> lstDead = MahjongTile.m_lstDeadTile;
+		if (lstDead.Count < 2)
 		{
 			return false;
 		}
 
-		MahjongTile flaggedTile = m_lstMatchedTiles[nCount - 2];
-		MahjongTile otherTile = m_lstMatchedTiles[nCount - 1];
-		m_lstMatchedTiles.RemoveRange(nCount - 2, 2);
+		// GameMediator keeps the pair's score on the tile that reported the match.
+		MahjongTile tileA = lstDead[lstDead.Count - 1];
+		MahjongTile tileB = lstDead[lstDead.Count - 2];
+		int nMatchScore = tileA.tileData.m_nMatchScore + tileB.tileData.m_nMatchScore;
+		tileA.tileData.m_nMatchScore = 0;
+		tileB.tileData.m_nMatchScore = 0;
 
 		CancelTilePick();
 		SendToListedTiles(MahjongTile.m_lstHintingTile, MsgID.GameMsg_OtherTileMatch);
 
-		m_lstTiles.Add(flaggedTile);
-		m_lstTiles.Add(otherTile);
-		flaggedTile.HandleMessage(GameMsg.Create(MsgID.GameMsg_UndoTile).SetBooleanParam(true));
-		otherTile.HandleMessage(GameMsg.Create(MsgID.GameMsg_UndoTile).SetBooleanParam(false));
+		m_lstTiles.Add(tileA);
+		m_lstTiles.Add(tileB);
+		tileA.HandleMessage(GameMsg.Create(MsgID.GameMsg_UndoTile).SetBooleanParam(true));
+		tileB.HandleMessage(GameMsg.Create(MsgID.GameMsg_UndoTile).SetBooleanParam(false));
 
-		m_boardData.AddUndoCount(flaggedTile.tileData.m_nMatchScore);
+		m_boardData.AddUndoCount(nMatchScore);
 		ModifyTileOpenFlag();
 		return true;
 	}

@@ -424,9 +424,9 @@ public class GameMediator : IMsgAble, IUpdateAble
 				MahjongTile tile = (MahjongTile)msg.m_object;
 				tile.tileData.m_nMatchScore = m_owner.m_gameBoard.boardData.MatchTile();
 				
-				// An empty tile list means the level is cleared. The save is removed later in
-				// StateClear rather than written here.
-				if(m_owner.m_gameBoard.m_lstTiles.Count == 0)
+				// An empty tile list, with no pair still matching, means the level is cleared. The
+				// save is removed later in StateClear rather than written here.
+				if(m_owner.m_gameBoard.m_lstTiles.Count == 0 && MahjongTile.m_lstMatchingTile.Count == 0)
 				{
 					m_owner.m_fsm.PopAndPushState (m_owner.m_stateClear);
 				}

@@ -14,8 +14,7 @@ public class GameOption
     static GameOption m_instance = null;
 
     /// <summary>
-    /// Loaded on first use, and again when the save folder changes; a missing or unreadable file
-    /// gives the defaults.
+    /// Loaded on first use, and again when the save folder changes; without a file, the defaults.
     /// </summary>
     public static GameOption GetInstance()
     {

@@ -41,20 +41,18 @@ public class GameUtil {
 	}
 
 	/// <summary>
-	/// An object saved by SaveToFile; null when the file is missing or unreadable.
+	/// An object saved by SaveToFile; null when there is no such file.
 	/// </summary>
 	public static T LoadFromFile<T>(string strPath) where T : class
 	{
-		try
-		{
-			using (FileStream file = File.Open(strPath, FileMode.Open))
-			{
-				return new BinaryFormatter().Deserialize(file) as T;
-			}
-		}
-		catch (System.Exception)
+		if (File.Exists(strPath) == false)
 		{
 			return null;
+		}
+
+		using (FileStream file = File.Open(strPath, FileMode.Open))
+		{
+			return (T)new BinaryFormatter().Deserialize(file);
 		}
 	}
 

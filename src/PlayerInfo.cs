@@ -13,8 +13,7 @@ public class PlayerInfo
     static PlayerInfo m_instance = null;
 
     /// <summary>
-    /// Loaded on first use, and again when the save folder changes; a missing or unreadable file
-    /// (or one made for another number of categories) starts with no records.
+    /// Loaded on first use, and again when the save folder changes; without a file, no records.
     /// </summary>
     public static PlayerInfo GetInstance()
     {
@@ -29,8 +28,7 @@ public class PlayerInfo
 
     static PlayerInfo Load(string strPath)
     {
-        PlayerInfo info = GameUtil.LoadFromFile<PlayerInfo>(strPath);
-        return (info != null && info.m_arrScoreData.Length == GameDB.m_layoutNames.Length) ? info : new PlayerInfo();
+        return GameUtil.LoadFromFile<PlayerInfo>(strPath) ?? new PlayerInfo();
     }
 
     void Save()

@@ -28,8 +28,8 @@ public class StageListPopup : MonoBehaviour, IBaseForm, IMsgAble, IUpdateAble
     Fsm<StageListPopup> m_fsm;
 
     /// <summary>
-    /// Set by SetPlayingCategory right after Instantiate, before Awake and Start, so they are
-    /// initialised here only. -1 when opened from the title.
+    /// Set by SetPlayingCategory after Instantiate, before Start, so they are initialised here
+    /// only. -1 when opened from the title.
     /// </summary>
     int m_nPlayingCategoryIndex = -1;
     int m_nPlayingLevelIndex = -1;

@@ -9,12 +9,13 @@ public static class Program
     {
         string strData = Path.GetFullPath("save");
         int nWidth = 1280, nHeight = 720;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        for (int i = 0; i < args.Length; i += 2)
         {
-            if (args[i] == "--data") strData = Path.GetFullPath(args[i + 1]);
-            else if (args[i] == "--screen")
+            string strValue = (i + 1 < args.Length) ? args[i + 1] : null;
+            if (args[i] == "--data" && strValue != null) strData = Path.GetFullPath(strValue);
+            else if (args[i] == "--screen" && strValue != null)
             {
-                string[] wh = args[i + 1].Split('x');
+                string[] wh = strValue.Split('x');
                 nWidth = int.Parse(wh[0]);
                 nHeight = int.Parse(wh[1]);
             }

@@ -32,11 +32,11 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string s_strDataPath = Path.Combine(Path.GetTempPath(), "unity-standin-data");
+        static string s_strDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "unity-standin-data")).FullName;
         public static string persistentDataPath
         {
-            get { Directory.CreateDirectory(s_strDataPath); return s_strDataPath; }
-            set { s_strDataPath = value; }
+            get { return s_strDataPath; }
+            set { s_strDataPath = value; Directory.CreateDirectory(value); }
         }
         // Addresses passed to OpenURL, in order (nothing is opened).
         public static List<string> openedURLs { get; } = new List<string>();

@@ -297,6 +297,9 @@ public class BoardTests : GameTest
         resumed.Sort();
         Assert.Equal(tiles, resumed);
         Assert.Equal(nScore, Board().boardData.currentScore);
+        // The pair matched before the save can still be undone.
+        Run("click Control", "wait 1", "click Undo", "wait 1.5");
+        Assert.Equal(tiles.Count + 2, Board().m_lstTiles.Count);
     }
 
     [Fact]
@@ -335,6 +338,20 @@ public class BoardTests : GameTest
         Tap(At(8, 0, 0));
         Run("wait 3");
         Assert.Empty(Board().m_lstTiles);
+    }
+
+    /// <summary>
+    /// The last two pairs matched one right after the other: both reports are scored before the clear.
+    /// </summary>
+    [Fact]
+    public void LastTwoPairsMatchedTogetherAreBothScored()
+    {
+        ResumeLayout("0,0,0", "4,0,0", "0,4,0", "4,4,0");
+        List<MahjongTile> tiles = new List<MahjongTile>(Board().m_lstTiles);
+        tiles.ForEach(Tap);
+        Run("wait 3");
+        Assert.IsType<ResultPopup>(TopForm());
+        Assert.Equal(2, tiles.FindAll(t => t.tileData.m_nMatchScore > 0).Count);
     }
 
     /// <summary>

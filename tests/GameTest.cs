@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>
 /// Base of the job tests: a fresh scene and save folder, driven by the start program's commands.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected Host m_host;
     protected string m_strDataPath;
@@ -22,6 +22,11 @@ public abstract class GameTest
         GameDB.GetInstance().playingCategory = 0;
         GameDB.GetInstance().playingLevel = 0;
         m_host = new Host(1280, 720, m_strDataPath);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(m_strDataPath, true);
     }
 
     /// <summary>

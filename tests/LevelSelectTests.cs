@@ -103,6 +103,7 @@ public class LevelSelectTests : GameTest
     public void ResetClearsCategoryOnlyWhenConfirmed()
     {
         AddRecord();
+        PlayerInfo.GetInstance().AddScoreData(1, new ScoreData(new BoardData()));
         OpenFromTitle(0);
         Assert.Contains("BestTime text \"01:15\"", Show());
 
@@ -115,6 +116,7 @@ public class LevelSelectTests : GameTest
         Run("click Reset", "wait 1", "click Reset", "wait 3");
         Assert.IsType<StageListPopup>(TopForm());
         Assert.Null(PlayerInfo.GetInstance().GetScoreData(0, 1));
+        Assert.NotNull(PlayerInfo.GetInstance().GetScoreData(1, 0));
         string strShow = Show();
         Assert.DoesNotContain("01:15", strShow);
         Assert.Equal(4, Regex.Matches(strShow, "BestTime text \"__:__\"").Count);

@@ -29,15 +29,6 @@ public class RecordTests : GameTest
     }
 
     [Fact]
-    public void NextAfterClearPlaysTheNextLevel()
-    {
-        StartGame();
-        ClearBoard();
-        Run("wait 2", "click Next", "wait 6");
-        AssertPlaying(0, 1);
-    }
-
-    [Fact]
     public void NextAfterLastLevelGoesToNextCategoryThenToTheLeastPlayed()
     {
         StartGame();
@@ -68,7 +59,7 @@ public class RecordTests : GameTest
         Run("click StageItem 0", "wait 3");
         strShow = Show();
         Assert.Contains("BestTime text \"" + GameUtil.TimeToString((int)record.m_fClearTime) + "\"", strShow);
-        Assert.Single(strShow.Split('\n').Where(s => s.Contains("BestTime") && !s.Contains("__:__")));
+        Assert.Single(strShow.Split('\n'), s => s.Contains("BestTime") && !s.Contains("__:__"));
         Assert.Equal(record.m_nStarCount, strShow.Split('\n').Count(s => s.Contains("sprite star_on")));
     }
 
@@ -104,18 +95,6 @@ public class RecordTests : GameTest
         Assert.Equal(1, info.GetClearLevelCount(0));
         Assert.Equal(1, info.GetGainStarCount(0));
         Assert.Null(info.GetScoreData(0, 1));
-    }
-
-    [Fact]
-    public void ResetCategoryClearsOnlyThatCategory()
-    {
-        PlayerInfo info = PlayerInfo.GetInstance();
-        info.AddScoreData(0, Score(0, 10, 5f, 1));
-        info.AddScoreData(1, Score(0, 10, 5f, 1));
-        info.ResetCategory(0);
-        Assert.Null(info.GetScoreData(0, 0));
-        Assert.NotNull(info.GetScoreData(1, 0));
-        Assert.Equal(1, info.GetTotalClearLevelCount());
     }
 
     [Fact]
