@@ -115,30 +115,47 @@ public class FormTests : GameTest
         Assert.Equal("Resume sprite button", Line(Show(), "Resume"));
     }
 
-    void AnswerReview(string strButton)
+    /// <summary>
+    /// Clears the board with the result popup's one-in-three draw set to offer the review (another
+    /// level is cleared already); returns whether the review popup came up over the result.
+    /// </summary>
+    bool ClearOffersReview()
     {
-        Run("wait 2.5");
-        FormManager.GetInstance().PushFormBack(UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_reviewPopup));
-        Run("wait 0.6", "click " + strButton, "wait 0.6");
-        Assert.Equal("forms TitleForm", Forms(Show()));
+        while (Board().m_lstTiles.Count > 0)
+        {
+            MatchPair();
+        }
+        Run("wait 1.2");
+        int nSeed = 0;
+        do { UnityEngine.Random.InitState(++nSeed); } while (UnityEngine.Random.Range(0, 3) != 0);
+        UnityEngine.Random.InitState(nSeed);
+        Run("wait 5");
+        return TopForm() is ReviewPopup;
     }
 
     [Fact]
     public void ReviewYesOpensTheReviewPageAndIsNotOfferedAgain()
     {
-        AnswerReview("Yes");
+        PlayerInfo.GetInstance().AddScoreData(1, new ScoreData(new BoardData()));
+        StartGame();
+        Assert.True(ClearOffersReview());
+        Run("click Yes", "wait 0.6");
         Assert.Single(Application.openedURLs);
         Assert.Contains("review", Application.openedURLs[0]);
-        Assert.True(SocialManager.GetInstance().userConnectReviewPage);
+        Run("click Restart", "wait 6");
+        Assert.False(ClearOffersReview());
     }
 
     [Fact]
     public void ReviewLaterAsksAgainButNoDoesNot()
     {
-        AnswerReview("Later");
-        Assert.False(SocialManager.GetInstance().userConnectReviewPage);
-        AnswerReview("No");
-        Assert.True(SocialManager.GetInstance().userConnectReviewPage);
+        PlayerInfo.GetInstance().AddScoreData(1, new ScoreData(new BoardData()));
+        StartGame();
+        Assert.True(ClearOffersReview());
+        Run("click Later", "wait 0.6", "click Restart", "wait 6");
+        Assert.True(ClearOffersReview());
+        Run("click No", "wait 0.6", "click Restart", "wait 6");
+        Assert.False(ClearOffersReview());
         Assert.Empty(Application.openedURLs);
     }
 
