@@ -232,7 +232,6 @@ public class StageListPopup : MonoBehaviour, IBaseForm, IMsgAble, IUpdateAble
                     break;
                 case MsgID.System_OnKeyBack:
                 case MsgID.GameMsg_BtnMsgBack:
-                    m_owner.m_retMsg = MsgID.None;
                     m_owner.m_bCloseForm = true;
                     m_owner.m_fsm.PopAndPushState(m_owner.m_stateStageClose);
                     break;
