@@ -90,8 +90,8 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 		GameOption.GetInstance().randomTileIndex = UnityEngine.Random.Range(1, GameOption.TileSetCount + 1);
 		ResourceManager.GetInstance().LoadTileSprites();
 
-		// Pairs take the kinds (plain 0..34, flower, season) in turn from a random order, so every kind
-		// comes about as often; flowers and seasons get their sub types in Create.
+		// Pairs take the kinds (plain 0..34, flower, season) two at a time from a random order, so each kind
+		// comes as four tiles, as in a mahjong set; flowers and seasons get their sub types in Create.
 		List<BoardPos> lstPlaces = m_boardData.m_layoutData.m_lstBoardPos;
 		int nPairCount = lstPlaces.Count / 2;
 		List<int> lstKinds = new List<int>();
@@ -104,8 +104,8 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 		List<int> lstTypes = new List<int>();
 		for (int i = 0; i < nPairCount; i++)
 		{
-			lstTypes.Add(lstKinds[i % lstKinds.Count]);
-			lstTypes.Add(lstKinds[i % lstKinds.Count]);
+			lstTypes.Add(lstKinds[(i / 2) % lstKinds.Count]);
+			lstTypes.Add(lstKinds[(i / 2) % lstKinds.Count]);
 		}
 		Shuffle(lstTypes);
 

@@ -83,22 +83,21 @@ public class Host
     }
 
     /// <summary>
-    /// Active objects in hierarchy order: the front form's first, then the rest of the scene.
+    /// The front form's active objects in hierarchy order: it covers the forms under it.
     /// </summary>
     static List<GameObject> ActiveObjects()
     {
         List<GameObject> lst = new List<GameObject>();
         MonoBehaviour front = FrontForm();
-        if (front != null) Collect(front.transform, lst, null);
-        foreach (GameObject root in Engine.rootObjects) Collect(root.transform, lst, front != null ? front.transform : null);
+        if (front != null) Collect(front.transform, lst);
         return lst;
     }
 
-    static void Collect(Transform tr, List<GameObject> lst, Transform skip)
+    static void Collect(Transform tr, List<GameObject> lst)
     {
-        if (tr == skip || !tr.gameObject.activeSelf) return;
+        if (!tr.gameObject.activeSelf) return;
         lst.Add(tr.gameObject);
-        for (int i = 0; i < tr.childCount; i++) Collect(tr.GetChild(i), lst, skip);
+        for (int i = 0; i < tr.childCount; i++) Collect(tr.GetChild(i), lst);
     }
 
     /// <summary>
@@ -269,6 +268,7 @@ public class Host
                 if (source.isPlaying) sb.Append("sound ").Append((SoundIndex)i).Append(" volume ").Append(F(source.volume)).Append('\n');
             }
         }
+        foreach (string strURL in Application.openedURLs) sb.Append("opened ").Append(strURL).Append('\n');
         return sb.ToString().TrimEnd('\n');
     }
 

@@ -372,12 +372,43 @@ public class BoardTests : GameTest
     }
 
     /// <summary>
-    /// Every layout, dealt a few times, clears by matching free pairs in any order through PickTile.
+    /// Whether the tiles left can be cleared, trying each free pair of one type in turn (through the
+    /// board's own free rule); sets of tiles found stuck are not tried again.
+    /// </summary>
+    static bool Clearable(GameBoard board, List<MahjongTile> all, HashSet<ulong> stuck)
+    {
+        ulong nKey = 0;
+        board.m_lstTiles.ForEach(t => nKey |= 1UL << all.IndexOf(t));
+        if (nKey == 0) return true;
+        if (stuck.Contains(nKey)) return false;
+        List<MahjongTile> free = new List<MahjongTile>();
+        board.GatherMatchingTiles(free);
+        foreach (MahjongTile a in free)
+        {
+            foreach (MahjongTile b in free.FindAll(t => all.IndexOf(t) > all.IndexOf(a) && t.tileType == a.tileType))
+            {
+                List<MahjongTile> left = new List<MahjongTile>(board.m_lstTiles);
+                board.m_lstTiles.Remove(a);
+                board.m_lstTiles.Remove(b);
+                bool bCleared = Clearable(board, all, stuck);
+                board.m_lstTiles.Clear();
+                board.m_lstTiles.AddRange(left);
+                if (bCleared) return true;
+            }
+        }
+        stuck.Add(nKey);
+        return false;
+    }
+
+    /// <summary>
+    /// Every layout, dealt a few times, can be cleared; yet each kind comes as four tiles, so matching
+    /// free pairs in random order through PickTile runs out of moves on some deals.
     /// </summary>
     [Fact]
-    public void EveryDealOfEveryLayoutClears()
+    public void EveryDealClearsButRandomPlayCanRunOutOfMoves()
     {
         GameBoard board = (GameBoard)Object.Instantiate(ResourceManager.GetInstance().m_gameBoard);
+        int nStuck = 0;
         for (int nCategory = 0; nCategory < GameDB.GetInstance().categoryCount; nCategory++)
         {
             for (int nLevel = 0; nLevel < GameDB.GetInstance().GetLayoutCount(nCategory); nLevel++)
@@ -388,18 +419,21 @@ public class BoardTests : GameTest
                     GameDB.GetInstance().playingLevel = nLevel;
                     board.CreateNewBoard();
                     Run("wait 0.02");
+                    Assert.True(Clearable(board, new List<MahjongTile>(board.m_lstTiles), new HashSet<ulong>()));
                     List<MahjongTile> lst = new List<MahjongTile>();
                     for (board.GatherMatchingTiles(lst); lst.Count > 0; board.GatherMatchingTiles(lst))
                     {
-                        MahjongTile partner = lst.Find(t => t != lst[0] && t.tileType == lst[0].tileType);
-                        board.PickTile(lst[0].basePosition.x, lst[0].basePosition.y);
+                        MahjongTile tile = lst[Random.Range(0, lst.Count)];
+                        MahjongTile partner = lst.Find(t => t != tile && t.tileType == tile.tileType);
+                        board.PickTile(tile.basePosition.x, tile.basePosition.y);
                         board.PickTile(partner.basePosition.x, partner.basePosition.y);
                         lst.Clear();
                     }
-                    Assert.Empty(board.m_lstTiles);
+                    if (board.m_lstTiles.Count > 0) nStuck++;
                 }
             }
         }
+        Assert.True(nStuck > 0);
     }
     #endregion
 }

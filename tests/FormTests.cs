@@ -139,9 +139,11 @@ public class FormTests : GameTest
         PlayerInfo.GetInstance().AddScoreData(1, new ScoreData(new BoardData()));
         StartGame();
         Assert.True(ClearOffersReview());
+        // The review covers the result: its Next can't be pressed.
+        Assert.Equal("error: no active button or toggle Next", m_host.Execute("click Next"));
         Run("click Yes", "wait 0.6");
         Assert.Single(Application.openedURLs);
-        Assert.Contains("review", Application.openedURLs[0]);
+        Assert.Matches("\nopened \\S*review", Show());
         Run("click Restart", "wait 6");
         Assert.False(ClearOffersReview());
     }
@@ -165,7 +167,7 @@ public class FormTests : GameTest
         StartGame();
         Run("click Menu", "wait 0.6", "click Option", "wait 0.5", "click MoreGame");
         Assert.Single(Application.openedURLs);
-        Assert.Contains("more", Application.openedURLs[0]);
+        Assert.Matches("\nopened \\S*more", Show());
     }
 
     /// <summary>
