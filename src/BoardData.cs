@@ -117,9 +117,8 @@ public class BoardData
     {
         if (m_fComboRatio <= 0)
         {
-            // With no combo, the score drains by 0.3% of max per second; this path skips the 0
-            // floor in AddCurrentScore, so the score can dip below 0.
-            m_fCurrentScore -= (m_nMaxScore * fDTime * 0.003f);
+            // With no combo, the score drains by 0.3% of max per second, down to 0 at most.
+            m_fCurrentScore = Mathf.Max(0, m_fCurrentScore - (m_nMaxScore * fDTime * 0.003f));
         }
 
         // The gauge decays by 10% of its own value per second, or 12% with highlight on; this is

@@ -173,9 +173,7 @@ public class GameMediator : IMsgAble, IUpdateAble
 			m_backgroundManager.HandleMessage (msg);
 			break;
 		case MsgID.GameMsg_TileArtChanged:
-			// With tile index 0, no sprite reload or broadcast happens for this message.
-			if(GameOption.GetInstance().tileIndex == 0)
-				break;
+			// With tile index 0, the set drawn for this board is loaded.
 			ResourceManager.GetInstance().LoadTileSprites();
 			m_gameBoard.BroadcastMessageToAllTiles (msg);
 			break;
@@ -286,9 +284,14 @@ public class GameMediator : IMsgAble, IUpdateAble
 		BinaryFormatter bf = new BinaryFormatter();
 		FileStream file = File.Open (GameUtil.GetSaveFileNameWithPath(SaveFileName), FileMode.Open);
 		
-		m_gameBoard.CreateBoardFromSaveFile (bf, file);
-		
-		file.Close();
+		try
+		{
+			m_gameBoard.CreateBoardFromSaveFile (bf, file);
+		}
+		finally
+		{
+			file.Close();
+		}
 		
 		return true;
 	}

@@ -164,8 +164,8 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 			m_otherTile = (MahjongTile)msg.m_object;
 			// Adding 1000 lifts the renderer's order into the range the spriteOrder setter will
 			// not overwrite, so the matching tile draws above the others. For example, order 35
-			// becomes 1035.
-			m_owner.spriteOrder += m_nDeadTileStartSpriteOrder;
+			// becomes 1035. The renderer is written directly so the target order stays for undo.
+			m_owner.m_compSpriteRenderer.sortingOrder += m_nDeadTileStartSpriteOrder;
 
 			m_vMatchPosition = (m_owner.currentPosition + m_otherTile.currentPosition) / 2.0f;
 			m_bLeftTile = false;
@@ -520,7 +520,7 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 
 			if (m_sprHintTile != null)
 			{
-				UnityEngine.Object.Destroy(m_sprHintTile);
+				UnityEngine.Object.Destroy(m_sprHintTile.gameObject);
 				m_sprHintTile = null;
 			}
 		}

@@ -259,7 +259,6 @@ public class OptionPopup : MonoBehaviour, IBaseForm {
     // ========================================
     public void OnClickBack()
     {
-        SoundManager.GetInstance().PlaySound(SoundIndex.Button);
         m_fsm.HandleMessage(GameMsg.Create(MsgID.GameMsg_BtnMsgBack));
     }
     public void OnClickMoreGame()

@@ -261,9 +261,9 @@ public class ResultPopup : MonoBehaviour, IBaseForm, IMsgAble, IUpdateAble
 
                             if (fEmotionDelay > 0f)
                             {
-                                // This is a multiplication, not an addition. With 3 stars: 1.6 *
-                                // 0.8 = 1.28 seconds before the emotion image animates.
-                                fAnimationDelay = fEmotionDelay * StarAnimationTime;
+                                // The emotion image animates once the last star lands: with 3
+                                // stars, after 1.6 seconds.
+                                fAnimationDelay = fEmotionDelay;
                                 iTween.ScaleFrom(
                                     m_owner.m_imgEmotion.gameObject,
                                     iTween.Hash(

@@ -43,7 +43,8 @@ public class BGMPlayVolumeDeco : BGMVolumeDeco
         }
         else
         {
-            // Ends one frame after the ramp; the last ramp frame has already set the full target.
+            // Ends one frame after the ramp with the full target, also when there was no ramp.
+            m_audioData.GetSourceList()[0].volume = m_fTargetVolume;
             m_bLive = false;
         }
     }
@@ -61,9 +62,9 @@ public class BGMTintVolumeDeco : BGMVolumeDeco
     {
         m_fBaseFadeTime = m_fRemainFadeTime = fFadeTime;
         m_fCurrentVolume = m_audioData.GetSourceList()[0].volume;
-        // Dividing by the old tint recovers the undimmed level. Volume 0.4 at tint 0.5 gives 0.8,
-        // so a new ratio of 0.25 gives a target of 0.2.
-        m_fTargetVolume = (m_fCurrentVolume / audioData.tintVolume) * fTintRatio;
+        // The undimmed level is the one PlaySound sets: adjust 0.8 × option 1.0 gives 0.8, so a
+        // ratio of 0.25 gives a target of 0.2.
+        m_fTargetVolume = audioData.m_fAdjustVolumeRatio * GameOption.GetInstance().backgroundSoundRatio * fTintRatio;
         m_fTintRatio = fTintRatio;
     }
     
@@ -78,8 +79,8 @@ public class BGMTintVolumeDeco : BGMVolumeDeco
         }
         else
         {
-            // The tint is stored only at the end, so a tint started mid-fade divides by the
-            // previous ratio.
+            // The tint is stored only at the end, with the volume it gives, also when there was no fade.
+            m_audioData.GetSourceList()[0].volume = m_fTargetVolume;
             m_audioData.tintVolume = m_fTintRatio;
             m_bLive = false;
         }

@@ -158,7 +158,9 @@ public class BoardTests : GameTest
         StartGame();
         ChooseLevel(1);
         List<MahjongTile> open = OpenTiles();
-        MahjongTile other = open.Find(t => t.tileType != open[0].tileType);
+        // Deals are random: make sure the second tile is of another type.
+        MahjongTile other = open[1];
+        other.tileType = open[0].tileType + 1;
         Tap(open[0]);
         Tap(other);
         Assert.Equal(other.m_stateUnMatching, other.m_fsm.topState);
@@ -191,6 +193,8 @@ public class BoardTests : GameTest
         Run("click Undo", "wait 2");
         Assert.Equal(6, Board().m_lstTiles.Count);
         Assert.True(pair.TrueForAll(t => Board().m_lstTiles.Contains(t) && !t.isDead && AtRest(t)));
+        // The undo took the score back to 0, and with no combo left the drain stops there.
+        Assert.Equal(0f, Board().boardData.gageRatio);
         Assert.Equal(1, Board().boardData.undoCount);
 
         List<MahjongTile> old = new List<MahjongTile>(Board().m_lstTiles);

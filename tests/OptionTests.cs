@@ -33,6 +33,12 @@ public class OptionTests : GameTest
             Assert.Contains(strExpected, strOut);
         }
         Assert.Matches(new Regex(@"Background2\s+Preview sprite backgroundPreview2\s+Select sprite toggle on"), strOut);
+
+        // Back to the random tile set: the tiles take the set drawn for the board.
+        Run(OpenOptionsThen("click Tile2", "click Back", "wait 1"));
+        GameOption.GetInstance().randomTileIndex = 1;
+        Run("click Option", "wait 1", "click TileRandom", "click Back", "wait 1");
+        Assert.Equal("Tile1", FormManager.GetInstance().GetComponentsInChildren<MahjongTile>(false)[0].compSpriteRenderer.sprite.texture.name);
     }
 
     static string[] OpenOptionsThen(params string[] lines)
