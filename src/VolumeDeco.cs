@@ -79,7 +79,8 @@ public class BGMTintVolumeDeco : BGMVolumeDeco
         }
         else
         {
-            // The tint is stored only at the end, with the volume it gives, also when there was no fade.
+            // The tint is stored only at the end, with the volume it gives, also when there was
+            // no fade.
             m_audioData.GetSourceList()[0].volume = m_fTargetVolume;
             m_audioData.tintVolume = m_fTintRatio;
             m_bLive = false;
