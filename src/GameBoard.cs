@@ -188,7 +188,7 @@ public class GameBoard : MonoBehaviour, IUpdateAble
 
 	private MahjongTile AddTile()
 	{
-		MahjongTile tile = (MahjongTile)UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_mahjongTile);
+		MahjongTile tile = UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_mahjongTile);
 		GameUtil.TransformSetParent(transform, tile.transform);
 		m_lstAllTiles.Add(tile);
 		return tile;

@@ -60,23 +60,23 @@ public class GameMediator : IMsgAble, IUpdateAble
 		ResourceManager.GetInstance().LoadTileSprites();
 		
 		// Instantiate BackgroundManager
-		m_backgroundManager = (BackgroundManager)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_backgroundManager);
+		m_backgroundManager = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_backgroundManager);
 		GameUtil.TransformSetParent (m_gameForm.gameObject.transform, m_backgroundManager.gameObject.transform);
 		
 		// Instantiate GameBoard
-		m_gameBoard = (GameBoard)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_gameBoard);
+		m_gameBoard = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_gameBoard);
 		GameUtil.TransformSetParent (m_gameForm.gameObject.transform, m_gameBoard.gameObject.transform);
 		m_gameBoard.m_game = this;
 		
 		float fMenuSpace = 50f;
 		
 		// Instantiate GameMenu
-		m_gameMenu = (PocketButtonContainer)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_gameMenuButtonGroup);
+		m_gameMenu = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_gameMenuButtonGroup);
 		GameUtil.TransformSetParent (m_gameForm.transform, m_gameMenu.transform);
 		m_gameMenu.transform.localPosition = new Vector3(ScreenInfo.GetInstance().screenHalfWidth - fMenuSpace, ScreenInfo.GetInstance().screenHalfHeight - fMenuSpace, m_gameMenu.transform.localPosition.z);
 		
 		// Instantiate ControlMenu
-		m_controlMenu = (PocketButtonContainer)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_controlMenuButtonGroup);
+		m_controlMenu = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_controlMenuButtonGroup);
 		GameUtil.TransformSetParent (m_gameForm.transform, m_controlMenu.transform);
 		m_controlMenu.transform.localPosition = new Vector3(ScreenInfo.GetInstance().screenHalfWidth - fMenuSpace, -ScreenInfo.GetInstance().screenHalfHeight + fMenuSpace);
 		
@@ -88,13 +88,13 @@ public class GameMediator : IMsgAble, IUpdateAble
 		m_controlMenu.m_bInteractable = false;
 		
 		// Instantiate StarGage
-		m_starGageControl = (StarGageControl)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_starGageControl);
+		m_starGageControl = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_starGageControl);
 		GameUtil.TransformSetParent (m_gameForm.transform, m_starGageControl.transform);
 		m_starGageControl.transform.localPosition = new Vector3(-ScreenInfo.GetInstance().screenHalfWidth + 48, 0, 0);
 		m_starGageControl.transform.localScale = new Vector3(0.66025907f, 0.66025907f, 0.66025907f);
 		
 		// Instantiate ToggleHighlight
-		m_btnToggleHighlight = (Toggle)UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_btnToggleHighlight);
+		m_btnToggleHighlight = UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_btnToggleHighlight);
 		GameUtil.TransformSetParent (m_gameForm.transform, m_btnToggleHighlight.transform);
 		m_btnToggleHighlight.transform.localPosition = new Vector3(-ScreenInfo.GetInstance().screenHalfWidth + 36, -ScreenInfo.GetInstance().screenHalfHeight + 40, 0);
 		m_btnToggleHighlight.transform.localScale = new Vector3(0.63860548f, 0.63860548f, 0.63860548f);
@@ -411,7 +411,7 @@ public class GameMediator : IMsgAble, IUpdateAble
 		
 		private void ShowStageListPopup()
 		{
-			StageListPopup popup = (StageListPopup)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_stageListPopup);
+			StageListPopup popup = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_stageListPopup);
 			popup.SetPlayingCategory (GameDB.GetInstance().playingCategory, GameDB.GetInstance().playingLevel);
 			FormManager.GetInstance().PushFormBack (popup);
 		}
@@ -476,7 +476,7 @@ public class GameMediator : IMsgAble, IUpdateAble
 				// The pause popup is not shown while a matched pair is still animating.
 				if(MahjongTile.m_lstMatchingTile.Count == 0)
 				{
-					PausePopup popup = (PausePopup)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_pausePopup);
+					PausePopup popup = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_pausePopup);
 					FormManager.GetInstance().PushFormBack (popup);
 				}
 				break;
@@ -495,11 +495,11 @@ public class GameMediator : IMsgAble, IUpdateAble
 							ShowStageListPopup();
 							break;
 						case 1:
-							OptionPopup popup = (OptionPopup)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_optionPopup);
+							OptionPopup popup = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_optionPopup);
 							FormManager.GetInstance().PushFormBack (popup);
 							break;
 						case 2:
-							HelpPopup helpPopup = (HelpPopup)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_helpPopup);
+							HelpPopup helpPopup = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_helpPopup);
 							FormManager.GetInstance().PushFormBack (helpPopup);
 							break;
 						case 3:
@@ -640,12 +640,12 @@ public class GameMediator : IMsgAble, IUpdateAble
 			// main menu.
 			if(GameOption.GetInstance().useAutoReshuffle)
 			{
-				notifyText = (NotifyText)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_txtNoMoreMove);
+				notifyText = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_txtNoMoreMove);
 				GameUtil.TransformSetParent(m_owner.m_gameForm.transform, notifyText.transform);
 			}
 			else
 			{
-				NoMoreMovePopup popup = (NoMoreMovePopup)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_noMoreMovePopup);
+				NoMoreMovePopup popup = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_noMoreMovePopup);
 				FormManager.GetInstance().PushFormBack (popup);
 			}
 		}
@@ -773,7 +773,7 @@ public class GameMediator : IMsgAble, IUpdateAble
 					++m_nStep;
 					GameMediator.RemoveSaveFile();
 					
-					ResultPopup resultPopup = (ResultPopup)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_resultPopup);
+					ResultPopup resultPopup = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_resultPopup);
 					FormManager.GetInstance().PushFormBack (resultPopup);
 					resultPopup.SendMessage("SetResultData", m_owner.m_gameBoard.boardData);
 				}
@@ -822,7 +822,7 @@ public class GameMediator : IMsgAble, IUpdateAble
 	{
 		public override void Enter(GameMsg msg)
 		{
-			TitleForm titleForm = (TitleForm)UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_titleForm);
+			TitleForm titleForm = UnityEngine.Object.Instantiate (ResourceManager.GetInstance().m_titleForm);
 			FormManager.GetInstance().PushFormBack (titleForm);
 			// The title form is pushed underneath before the fade, and this form stops accepting
 			// messages so no input reaches it while it fades out.

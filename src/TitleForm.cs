@@ -356,14 +356,14 @@ public class TitleForm : MonoBehaviour, IBaseForm {
         // INITIALIZE
         // ========================================
         // 배경 이미지 배율을 설정해준다.
-        float screenRatio = (float)ScreenInfo.GetInstance().screenWidth / (float)m_sprBackground.sprite.rect.width;
+        float screenRatio = ScreenInfo.GetInstance().screenWidth / m_sprBackground.sprite.rect.width;
         // Scale so the background fills the screen width; if that leaves it shorter than the
         // screen, scale by height instead. For example, a 1000x1000 sprite on a 1080x1920 screen
         // gives ratio 1.08 and height 1080, which is short, so the ratio becomes 1.92.
-        float imageHeight = (float)m_sprBackground.sprite.rect.height * screenRatio;
+        float imageHeight = m_sprBackground.sprite.rect.height * screenRatio;
         if (imageHeight < ScreenInfo.GetInstance().screenHeight)
         {
-            screenRatio = (float)ScreenInfo.GetInstance().screenHeight / (float)m_sprBackground.sprite.rect.height;
+            screenRatio = ScreenInfo.GetInstance().screenHeight / m_sprBackground.sprite.rect.height;
         }
         m_sprBackground.transform.localScale = new Vector3(screenRatio, screenRatio, screenRatio);
 
