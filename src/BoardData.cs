@@ -31,7 +31,7 @@ public class BoardData
     int m_nHintCount = 0;
 
     public bool m_bTileHighlightOn = false;
-    public int[] m_nStarScore = new int[3];
+    public int[] m_nStarScore = new int[Constants.StarCount];
     public int m_nMaxScore = 100;
     public MahjongTile.TileData[] m_tileDataArray;        // 卡牌数据
     private float m_fCurrentScore = 0;
@@ -99,7 +99,7 @@ public class BoardData
         {
             int retVal = 0;
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Constants.StarCount; i++)
             {
                 // Thresholds are counted one by one rather than assumed in order; after Reset all
                 // three are 0, so any score shows three stars.
@@ -123,12 +123,12 @@ public class BoardData
 
         // The gauge decays by 10% of its own value per second, or 12% with highlight on; this is
         // computed before the small-value snap below.
-        var comboRatio = fDTime * m_fComboRatio * 0.1f;
+        var comboDecay = fDTime * m_fComboRatio * 0.1f;
 
         // 如果Tile高亮打开则连击破坏速度会变快
         if (m_bTileHighlightOn)
         {
-            comboRatio *= 1.2f;
+            comboDecay *= 1.2f;
         }
 
         // Values under 0.01 snap to zero so the proportional decay does not creep toward zero
@@ -138,7 +138,7 @@ public class BoardData
             m_fComboRatio = 0;
         }
 
-        IncreaseComboGage(-comboRatio);
+        IncreaseComboGage(-comboDecay);
 
         m_fClearTime += fDTime;
     }
@@ -202,13 +202,12 @@ public class BoardData
     public int MatchTile()
     {
         // 计算得分
-        var stars = starCount;
-        var comboMultiplyer = GetComboCount();
+        var comboMultiplier = GetComboCount();
         // The combo is taken before the gauge rises, so a match benefits only from earlier
         // matches.
-        var matchPoint = BaseMatchPoint + BaseMatchPoint * comboMultiplyer;
+        var matchPoint = BaseMatchPoint + BaseMatchPoint * comboMultiplier;
 
-        AddCurrentScore(matchPoint, comboMultiplyer);
+        AddCurrentScore(matchPoint, comboMultiplier);
         IncreaseComboGage(GageTileMatchAddRatio);
 
         return matchPoint;
@@ -220,7 +219,6 @@ public class BoardData
     /// <returns>The combo count.</returns>
     public int GetComboCount()
     {
-        int comboCount = (int)(GageMaxMultiplyValue * m_fComboRatio);
-        return comboCount;
+        return (int)(GageMaxMultiplyValue * m_fComboRatio);
     }
 }

@@ -196,15 +196,15 @@ public class BoardShuffleAnimator : IUpdateAble, IMsgAble
             float fSize = Mathf.Min(fWidth, fHeight);
             // The spread radius is 40%–60% of the smaller screen side; for an 800 × 600 view that
             // is 240–360.
-            float fSideSize = fSize * 0.4f;
-            float fMaxRadian = fSize * 0.6f;
+            float fMinRadius = fSize * 0.4f;
+            float fMaxRadius = fSize * 0.6f;
 
             for (int i = 0; i < m_owner.m_gameBoard.m_lstTiles.Count; i++)
             {
                 MahjongTile tile = m_owner.m_gameBoard.m_lstTiles[i];
 
                 // 向随机方向散开
-                float fLength = UnityEngine.Random.Range(fSideSize, fMaxRadian);
+                float fLength = UnityEngine.Random.Range(fMinRadius, fMaxRadius);
                 tile.direction = new Vector3(0, fLength, 0);
                 float fAngle = UnityEngine.Random.Range(0, 360.0f);
                 // A vertical offset of random length turned by a random angle about z gives a

@@ -176,7 +176,7 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 				(m_owner.currentPosition.x == m_otherTile.currentPosition.x && m_owner.currentPosition.y > m_otherTile.currentPosition.y))
 			{
 				m_bLeftTile = true;
-				m_vMatchPosition.x -= 42.0f;
+				m_vMatchPosition.x -= GameBoard.HalfTileWidth;
 				m_vSplinePosition[0] = m_owner.currentPosition;
 				m_vSplinePosition[1] = m_vMatchPosition;
 				Vector2 vLength = m_vSplinePosition[0] - m_vSplinePosition[1];
@@ -190,7 +190,7 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 			else
 			{
 				m_bLeftTile = false;
-				m_vMatchPosition.x += 42.0f;
+				m_vMatchPosition.x += GameBoard.HalfTileWidth;
 				m_vSplinePosition[0] = m_owner.currentPosition;
 				m_vSplinePosition[1] = m_vMatchPosition;
 				Vector2 vLength = m_vSplinePosition[0] - m_vSplinePosition[1];
@@ -215,18 +215,17 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 			{
 				if (m_fAnimationTime >= AnimationTime)
 				{
-					Vector2 previousPosition = new Vector2(m_owner.currentPosition.x, m_owner.currentPosition.y);
 					m_nStep++;
 					m_owner.SetTargetColor(0.0f, 1.0f, 1.0f, 0.0f);
 
-					ParticleSystem pickParticle = UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_ptcTilePickOneShot);
-					GameUtil.TransformSetParent(m_owner.m_gameBoard.transform, pickParticle.transform);
-					pickParticle.transform.localPosition = m_owner.transform.localPosition;
-					pickParticle.transform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
+					ParticleSystem particle = UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_ptcTilePickOneShot);
+					GameUtil.TransformSetParent(m_owner.m_gameBoard.transform, particle.transform);
+					particle.transform.localPosition = m_owner.transform.localPosition;
+					particle.transform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
 
-					pickParticle = UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_ptcMatch);
-					GameUtil.TransformSetParent(m_owner.m_gameBoard.transform, pickParticle.transform);
-					pickParticle.transform.localPosition = m_owner.transform.localPosition;
+					particle = UnityEngine.Object.Instantiate(ResourceManager.GetInstance().m_ptcMatch);
+					GameUtil.TransformSetParent(m_owner.m_gameBoard.transform, particle.transform);
+					particle.transform.localPosition = m_owner.transform.localPosition;
 
 					// The tail is released when the tile reaches the meeting point, not when it
 					// dies.
@@ -252,7 +251,7 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 					{
 						float fPosRatio = m_fAnimationTime / AnimationTime;
 						fPosRatio = EasingFunction.GetInstance().GetPosition(EasingFunction.FunctionType.LinearTween, fPosRatio, 0.0f, 1.0f, 1.0f);
-						m_owner.currentPosition = (Vector2)GameUtil.HermiteSpline(m_vSplinePosition, fPosRatio);
+						m_owner.currentPosition = GameUtil.HermiteSpline(m_vSplinePosition, fPosRatio);
 					}
 
 					m_ptcTail.transform.localPosition = m_owner.transform.localPosition;
@@ -539,16 +538,15 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 		public override void Enter(GameMsg msg)
 		{
 			// 회복되는 타일이 기존의 타일보다 상위에 그려져야한다 
-			SpriteRenderer spRender = m_owner.m_compSpriteRenderer;
 			// This writes the renderer directly and bypasses spriteOrder, so the target order set
 			// earlier is kept for the end of the undo.
-			spRender.sortingOrder += MahjongTile.m_nDeadTileStartSpriteOrder;
+			m_owner.m_compSpriteRenderer.sortingOrder += MahjongTile.m_nDeadTileStartSpriteOrder;
 
-			float fScaleByPixel = m_owner.m_gameBoard.m_game.gameCamera.cameraScale.x;
-			float fScaleByPixelInv = m_owner.m_gameBoard.m_game.gameCamera.cameraScale.y;
+			float fScaleX = m_owner.m_gameBoard.m_game.gameCamera.cameraScale.x;
+			float fScaleY = m_owner.m_gameBoard.m_game.gameCamera.cameraScale.y;
 			Vector3 vCameraCenter = m_owner.m_gameBoard.m_game.gameCamera.cameraCenter;
-			float fWidthOver = ScreenInfo.GetInstance().screenWidth / fScaleByPixel;
-			float fHeightOver = ScreenInfo.GetInstance().screenHeight / fScaleByPixelInv;
+			float fViewWidth = ScreenInfo.GetInstance().screenWidth / fScaleX;
+			float fViewHeight = ScreenInfo.GetInstance().screenHeight / fScaleY;
 
 			m_fAnimationTime = 0.0f;
 
@@ -560,8 +558,8 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 			// The undo tile starts just off screen on the side its base x lies on: half the
 			// visible width plus 252 scaled units from the camera centre. Its height is random
 			// within three quarters of the visible height around the centre.
-			m_owner.startPosition = new Vector3(vCameraCenter.x + (fWidthOver / 2.0f + 252.0f * fScaleByPixel) * (m_owner.basePosition.x < vCameraCenter.x ? -1 : 1),
-				UnityEngine.Random.Range(vCameraCenter.y + fHeightOver * 3.0f / 4.0f, vCameraCenter.y - fHeightOver * 3.0f / 4.0f),
+			m_owner.startPosition = new Vector3(vCameraCenter.x + (fViewWidth / 2.0f + 252.0f * fScaleX) * (m_owner.basePosition.x < vCameraCenter.x ? -1 : 1),
+				UnityEngine.Random.Range(vCameraCenter.y + fViewHeight * 3.0f / 4.0f, vCameraCenter.y - fViewHeight * 3.0f / 4.0f),
 				m_owner.endPosition.z);
 			// Undo starts from the inactive dead state, so the tile is shown again and its dead
 			// flag cleared before it flies in.
@@ -955,7 +953,7 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 		{
 			if (m_gameBoard.tileHighlightOn == true)
 			{
-				float fOpenedHightlightRatio = 0.5f;
+				float fClosedHighlightRatio = 0.5f;
 
 				for (int i = 0; i < 3; i++)
 				{
@@ -963,10 +961,10 @@ public class MahjongTile : MonoBehaviour, IUpdateAble, IMsgAble
 					// Alpha is handled after this branch.
 					if (m_bOpen == false)
 					{
-						float fSpeed = m_vLerpColor[i] * fOpenedHightlightRatio - m_vFinalColor[i];
+						float fSpeed = m_vLerpColor[i] * fClosedHighlightRatio - m_vFinalColor[i];
 						if (Mathf.Abs(fSpeed) < 0.01f)
 						{
-							m_vFinalColor[i] = m_vLerpColor[i] * fOpenedHightlightRatio;
+							m_vFinalColor[i] = m_vLerpColor[i] * fClosedHighlightRatio;
 						}
 						else
 						{

@@ -19,7 +19,7 @@ public class ResultPopup : MonoBehaviour, IBaseForm, IMsgAble, IUpdateAble
     /// <summary>
     /// Exactly three star images are expected; the open state indexes 0 to 2.
     /// </summary>
-    public Image[] m_imgStars = new Image[3];
+    public Image[] m_imgStars = new Image[Constants.StarCount];
 
     public Image m_imgEmotion;
     public Image m_imgScore;
@@ -108,7 +108,7 @@ public class ResultPopup : MonoBehaviour, IBaseForm, IMsgAble, IUpdateAble
 
             m_fAnimationTime = 0;
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Constants.StarCount; i++)
             {
                 m_owner.m_imgStars[i].gameObject.SetActive(false);
             }
@@ -166,7 +166,7 @@ public class ResultPopup : MonoBehaviour, IBaseForm, IMsgAble, IUpdateAble
 
                             float fAnimationDelay = 0f;
 
-                            for (int i = 0; i < 3; i++)
+                            for (int i = 0; i < Constants.StarCount; i++)
                             {
                                 // Only earned stars are shown and animated; unearned ones stay
                                 // inactive from Enter.

@@ -25,12 +25,12 @@ public class StarGageControl : MonoBehaviour, IUpdateAble
     Vector3 m_vGroupScoreBasePosition;
     Vector3 m_vGroupScoreTargetPosition;
     Vector3 m_vGroupScoreBaseScale;
-    Color m_txtOriginColor;
+    Color m_originTextColor;
     int m_nDisplayScore = 0;
 
     public Sprite[] m_starSprite = new Sprite[(int)STAR_TYPE.Max];
-    public Image[] m_imgStars = new Image[3];
-    ParticleSystem[] m_ptcStarTwinkle = new ParticleSystem[3];
+    public Image[] m_imgStars = new Image[Constants.StarCount];
+    ParticleSystem[] m_ptcStarTwinkle = new ParticleSystem[Constants.StarCount];
 
     public static StarGageControl GetInstance()
     {
@@ -50,7 +50,7 @@ public class StarGageControl : MonoBehaviour, IUpdateAble
         // The score pop-up drifts from its base to this offset over the animation.
         m_vGroupScoreTargetPosition = m_vGroupScoreBasePosition + new Vector3(-15.000001f, -21f, 0f);
         m_vGroupScoreBaseScale = m_groupScore.transform.localScale;
-        m_txtOriginColor = m_txtScore.color;
+        m_originTextColor = m_txtScore.color;
 
         // The instance is published only after the base positions above are captured.
         m_instance = this;
@@ -192,7 +192,7 @@ public class StarGageControl : MonoBehaviour, IUpdateAble
     public void UpdateComboText(float fDTime)
     {
         // 반짝거리면서 퍼진다. 
-        float tintColor = m_gameBoard.m_vTintColor.w;
+        float fTintAlpha = m_gameBoard.m_vTintColor.w;
         if (m_fRemainAnimationTime > 0f)
         {
             // t runs from 0 to 1 over 1.5 seconds; EaseInQuint keeps the text nearly still at
@@ -202,8 +202,8 @@ public class StarGageControl : MonoBehaviour, IUpdateAble
             m_groupScore.transform.localPosition = m_vGroupScoreBasePosition + (m_vGroupScoreTargetPosition - m_vGroupScoreBasePosition) * e;
             // The fade is multiplied by the board tint alpha, so the text dims along with the
             // board.
-            m_txtScore.color = new Color(m_txtOriginColor.r, m_txtOriginColor.g, m_txtOriginColor.b, (1f - e) * tintColor);
-            m_txtCombo.color = new Color(m_txtOriginColor.r, m_txtOriginColor.g, m_txtOriginColor.b, (1f - e) * tintColor);
+            m_txtScore.color = new Color(m_originTextColor.r, m_originTextColor.g, m_originTextColor.b, (1f - e) * fTintAlpha);
+            m_txtCombo.color = new Color(m_originTextColor.r, m_originTextColor.g, m_originTextColor.b, (1f - e) * fTintAlpha);
             if (m_nDisplayScore >  0)
             {
                 // A positive score starts 0.5 larger than the base and shrinks back; a zero score
