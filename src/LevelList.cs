@@ -54,8 +54,6 @@ public partial class LevelList : MonoBehaviour, IMsgAble, IUpdateAble
         const float itemWidth = 256;        
 
         // 스크롤 중 화면에 보여지지 않는 아이템을 제거..
-        float contentsHeight = m_contents.GetComponent<RectTransform>().rect.height;
-        float floatContenstHeight = contentsHeight/2;
         float screenWidth = ScreenInfo.GetInstance().screenWidth;
         for (int i = 0; i < m_lstItemData.Count; i++)
         {
@@ -147,11 +145,10 @@ public partial class LevelList : MonoBehaviour, IMsgAble, IUpdateAble
         const float heightMargin = 16;
         const float margin = 16;
 
-        float tmpXposition = margin;
-        float tmpEndPosition = margin;
+        float xPosition = margin;
         float rightPosition = margin;
-        float leftPosition = 0f;
-        float bottomPosition = 0;
+        float itemWidth = 0f;
+        float itemHeight = 0;
         float contentsHeight = m_contents.GetComponent<RectTransform>().sizeDelta.y;
 
         int nCategory = GameDB.GetInstance().playingCategory;
@@ -180,14 +177,14 @@ public partial class LevelList : MonoBehaviour, IMsgAble, IUpdateAble
             // size stays 0 and slots overlap.
             if (item != null && count == 0)
             {
-                leftPosition = item.GetComponent<RectTransform>().rect.width;
-                bottomPosition = item.GetComponent<RectTransform>().rect.height;
+                itemWidth = item.GetComponent<RectTransform>().rect.width;
+                itemHeight = item.GetComponent<RectTransform>().rect.height;
             }
 
             // Even counts go in the upper row and odd counts in the lower row, each offset by half
             // a tile height plus a 16 margin, then moved down by a twentieth of the contents
             // height.
-            Vector3 vPosition = new Vector3(tmpXposition + (leftPosition / 2), -contentsHeight / 2 + ((count % 2 == 0) ? bottomPosition / 2 + heightMargin : -(bottomPosition / 2 + heightMargin)) - (contentsHeight/20/*Offset*/));
+            Vector3 vPosition = new Vector3(xPosition + (itemWidth / 2), -contentsHeight / 2 + ((count % 2 == 0) ? itemHeight / 2 + heightMargin : -(itemHeight / 2 + heightMargin)) - (contentsHeight/20/*Offset*/));
             m_lstItemData.Add(new LevelListItemData(i, vPosition, nCategory == StageListPopup.GetInstance().playingCategoryIndex && i == StageListPopup.GetInstance().playingLevelIndex,  item));
 
             // 아이템 설정
@@ -208,8 +205,8 @@ public partial class LevelList : MonoBehaviour, IMsgAble, IUpdateAble
             // margin the columns are at 16, 232 and 448.
             if (count % 2 == 1)
             {
-                rightPosition = tmpXposition + leftPosition;
-                tmpXposition = rightPosition + margin;
+                rightPosition = xPosition + itemWidth;
+                xPosition = rightPosition + margin;
             }
             count++;
         }
@@ -217,10 +214,10 @@ public partial class LevelList : MonoBehaviour, IMsgAble, IUpdateAble
         // An odd count leaves a final unpaired column that still needs width.
         if (m_lstItemData.Count > 0 && m_lstItemData.Count % 2 == 1)
         {
-            rightPosition = tmpXposition + leftPosition; //There is no first item
+            rightPosition = xPosition + itemWidth; //There is no first item
         }
         // Total width is the right edge plus a trailing 16 margin, so the scroll range matches the
         // slots.
-        m_contents.GetComponent<RectTransform>().sizeDelta = new Vector2(rightPosition + tmpEndPosition, contentsHeight);
+        m_contents.GetComponent<RectTransform>().sizeDelta = new Vector2(rightPosition + margin, contentsHeight);
     }
 }

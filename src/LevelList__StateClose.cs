@@ -84,10 +84,10 @@ public partial class LevelList : MonoBehaviour, IMsgAble, IUpdateAble
                     item.m_fAnimationTime -= fDTime;
                     item.m_fAnimationTime = Mathf.Max(0, item.m_fAnimationTime);
 
-                    float fResultTime = 1 - (item.m_fAnimationTime / AnimationTime);
-                    float retV = EasingFunction.GetInstance().GetPosition(EasingFunction.FunctionType.EaseOutQuad, fResultTime, 0, 1, 1, AnimationTime, AnimationTime);
+                    float fProgress = 1 - (item.m_fAnimationTime / AnimationTime);
+                    float fEasedProgress = EasingFunction.GetInstance().GetPosition(EasingFunction.FunctionType.EaseOutQuad, fProgress, 0, 1, 1, AnimationTime, AnimationTime);
                     {
-                        item.transform.localPosition = item.m_vStartPos + (item.m_vEndPos - item.m_vStartPos) * retV;
+                        item.transform.localPosition = item.m_vStartPos + (item.m_vEndPos - item.m_vStartPos) * fEasedProgress;
                     }
                 }
             }

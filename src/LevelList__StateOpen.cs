@@ -91,9 +91,9 @@ public partial class LevelList : MonoBehaviour, IMsgAble, IUpdateAble
 
                     // Converts remaining time into progress 0→1, e.g. 0.2 s left of 0.5 s gives
                     // 0.6.
-                    float fResultTime = 1 - (item.m_fAnimationTime / AnimationTime);
-                    float retV = EasingFunction.GetInstance().GetPosition(EasingFunction.FunctionType.EaseOutQuad, fResultTime, 0, 1, 1, AnimationTime, AnimationTime);
-                    item.transform.localPosition = item.m_vStartPos + (item.m_vEndPos - item.m_vStartPos) * retV;
+                    float fProgress = 1 - (item.m_fAnimationTime / AnimationTime);
+                    float fEasedProgress = EasingFunction.GetInstance().GetPosition(EasingFunction.FunctionType.EaseOutQuad, fProgress, 0, 1, 1, AnimationTime, AnimationTime);
+                    item.transform.localPosition = item.m_vStartPos + (item.m_vEndPos - item.m_vStartPos) * fEasedProgress;
                 }
             }
         }

@@ -48,23 +48,23 @@ public class ListItemRecycler
         {
             return null;
         }
-        LevelListItem first = m_stIdleItem.Pop();
-        if (first.colorModified == true)
+        LevelListItem item = m_stIdleItem.Pop();
+        if (item.colorModified == true)
         {
-            first.RecoverColorFromPrefab();
-            first.colorModified = false;
+            item.RecoverColorFromPrefab();
+            item.colorModified = false;
         }
-        return first;
+        return item;
     }
 
     // do not use item..        
-    public void DeleteItem(LevelListItem rmNode)
+    public void DeleteItem(LevelListItem item)
     {
-        if (rmNode != null)
+        if (item != null)
         {
-            m_stIdleItem.Push(rmNode);
+            m_stIdleItem.Push(item);
             // Idle items are parked at a far-off local position rather than deactivated.
-            rmNode.transform.localPosition = m_vHidePosition;
+            item.transform.localPosition = m_vHidePosition;
         }
     }
 }

@@ -45,8 +45,6 @@ public class StageList : MonoBehaviour, IMsgAble, IUpdateAble
                     // margin decides which items animate on open and close.
                     if (gameObject.activeSelf)
                     {
-                        // This value is never used below.
-                        float height = m_contents.GetComponent<RectTransform>().rect.height / 3f;
                         float screenWidth = ScreenInfo.GetInstance().screenWidth;
                         for (int i = 0; i < m_contents.childCount; i++)
                         {
@@ -77,14 +75,14 @@ public class StageList : MonoBehaviour, IMsgAble, IUpdateAble
 	void MakeList()
 	{
 		// 배치 : 왼쪽에서 오른쪽으로 레이아웃을 배치한다. 
-		const float leftPadding = 16f;
-		const float rightPadding = 16f;
+		const float padding = 16f;
+		const float itemSpacing = 16f;
 
 		// 카테고리 단위로 처리한다
-		float left = leftPadding;
+		float left = padding;
 		// right ends as the right edge of the last item; if there are no categories it stays at
 		// the left padding.
-		float right = leftPadding;
+		float right = padding;
 
 		float height = m_contents.GetComponent<RectTransform>().sizeDelta.y;
 
@@ -94,11 +92,10 @@ public class StageList : MonoBehaviour, IMsgAble, IUpdateAble
 		{
 			// Items are created each time the list opens; DestroyAllChildren above clears the
 			// previous set.
-			StageListItem stageListItem = GameObject.Instantiate( ResourceManager.GetInstance().m_stageListItem ) as StageListItem;
+			StageListItem stageListItem = GameObject.Instantiate( ResourceManager.GetInstance().m_stageListItem );
             GameUtil.TransformSetParent(m_contents.transform, stageListItem.transform);
 
             float width = stageListItem.GetComponent<RectTransform>().rect.width;
-            float heightStageItem = stageListItem.GetComponent<RectTransform>().rect.height;
 
 			// 레이아웃 아이템 초기화 
 			stageListItem.SendMessage( "Init", i );
@@ -108,7 +105,7 @@ public class StageList : MonoBehaviour, IMsgAble, IUpdateAble
 
 			// 다음 레이아웃 아이템의 배치 위치
 			right = left + width;
-			left = right + rightPadding;
+			left = right + itemSpacing;
 
 			// A copy of the loop index is captured, so each listener keeps its own category index.
 			int param = i;
@@ -116,7 +113,7 @@ public class StageList : MonoBehaviour, IMsgAble, IUpdateAble
 		}
 		// For example, two items 300 wide give right = 16 + 300 + 16 + 300 = 632 and a content
 		// width of 648, with 16 padding on each side.
-		m_contents.GetComponent<RectTransform>().sizeDelta = new Vector2( right + leftPadding, height );
+		m_contents.GetComponent<RectTransform>().sizeDelta = new Vector2( right + padding, height );
     }
 
     ///////////////////////////////////////////
