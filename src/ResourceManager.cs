@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class ResourceManager : MonoBehaviour 
 {
-	static ResourceManager m_intance = null;
+	static ResourceManager m_instance = null;
 
 	ResourceManager()
 	{
@@ -18,11 +18,11 @@ public class ResourceManager : MonoBehaviour
 	/// </summary>
 	public static ResourceManager GetInstance()
 	{
-        if (m_intance == null)
+        if (m_instance == null)
         {
-            m_intance = GameObject.Find("ResourceManager").GetComponent<ResourceManager>();
+            m_instance = GameObject.Find("ResourceManager").GetComponent<ResourceManager>();
         }
-        return m_intance;
+        return m_instance;
 	}
 	
 	void Start () 
@@ -65,7 +65,7 @@ public class ResourceManager : MonoBehaviour
 	public Sprite[]					m_sprCategoryIcon = new Sprite[GameDB.m_layoutNames.Length];
 	public Sprite[]					m_sprCategoryName = new Sprite[GameDB.m_layoutNames.Length];
 	public Sprite[]					m_sprCategoryAwardMark = new Sprite[2];
-	public Sprite[]					m_sprLevelStar = new Sprite[2];
+	public Sprite[]					m_sprLevelStar = new Sprite[(int)STAR_TYPE.Max];
 
 	public ParticleSystem			m_ptcTileTail;
 	public ParticleSystem			m_ptcTilePickOneShot;
